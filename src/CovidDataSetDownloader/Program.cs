@@ -63,7 +63,7 @@ namespace CovidDataSetDownloader
             };
         }
 
-        static string finalCsv => $"{Environment.CurrentDirectory}\\allData_cleaned.csv";
+        static string finalCsv => Path.Combine(Environment.CurrentDirectory, "allData_cleaned.csv");
 
         static async Task Main(string[] args)
         {
