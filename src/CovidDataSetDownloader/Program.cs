@@ -14,7 +14,7 @@ namespace CovidDataSetDownloader
         {
             var now = DateTime.Now;
             var client = new FlurlClient();
-            var r = await client.Request($"https://api.coronatracker.com/v5/analytics/newcases/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2,'0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<DailyResponse>>();
+            var r = await client.Request($"{apiBase}/v5/analytics/newcases/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2,'0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<DailyResponse>>();
             return r;
         }
 
@@ -22,7 +22,7 @@ namespace CovidDataSetDownloader
         {
             var now = DateTime.Now;
             var client = new FlurlClient();
-            var r = await client.Request($"https://api.coronatracker.com/v5/analytics/trend/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2, '0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<CriumResponse>>();
+            var r = await client.Request($"{apiBase}/v5/analytics/trend/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2, '0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<CriumResponse>>();
             return r;
         }
 
@@ -62,6 +62,8 @@ namespace CovidDataSetDownloader
                 closed_case_total = cres.total_recovered + cres.total_deaths
             };
         }
+
+        static string apiBase => Environment.GetEnvironmentVariable("CORONATRACKER_API") ?? "https://api.coronatracker.com";
 
         static string finalCsv => Path.Combine(Environment.CurrentDirectory, "allData_cleaned.csv");
 

@@ -14,6 +14,7 @@ namespace CovidDataSetDownloader.Tests
             var dir = Directory.CreateTempSubdirectory().FullName;
             var output = new StringWriter();
             Environment.CurrentDirectory = dir;
+            Environment.SetEnvironmentVariable("CORONATRACKER_API", "http://localhost:5080");
             Console.SetIn(new StringReader(""));
             Console.SetOut(output);
             using var httpTest = new HttpTest();
@@ -33,8 +34,8 @@ namespace CovidDataSetDownloader.Tests
             typeof(FinalData).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
 
             var query = $"/country?countryCode=HK&startDate=2020-01-23&endDate={DateTime.Now:yyyy-MM-dd}";
-            httpTest.ShouldHaveCalled("*/v5/analytics/newcases" + query).Times(1);
-            httpTest.ShouldHaveCalled("*/v5/analytics/trend" + query).Times(1);
+            httpTest.ShouldHaveCalled("http://localhost:5080/v5/analytics/newcases" + query).Times(1);
+            httpTest.ShouldHaveCalled("http://localhost:5080/v5/analytics/trend" + query).Times(1);
             Assert.Equal(new[]
             {
                 "timestamp,ds,year,month,day,dayOfYear,dayOfWeek,weekOfYear,quarter,death,confirm,recover,death_total,confirm_total,recover_total,active_case,closed_case,active_case_total,closed_case_total",
