@@ -78,7 +78,8 @@ namespace CovidDataSetDownloader
             for (int i = 0; i < result1.Count; i++)
             {
                 var currentItem= result1[i];
-                var criumItem = result2[i];
+                var criumItem = result2.Find(c => c.last_updated.Date == currentItem.last_updated.Date);
+                if (criumItem == null) continue;
                 var finalItem = GetFinal(currentItem, criumItem);
                 finalDatas.Add(finalItem);
             }

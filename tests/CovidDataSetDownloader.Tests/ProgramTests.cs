@@ -23,12 +23,13 @@ namespace CovidDataSetDownloader.Tests
                 new { country = "Hong Kong", country_code = "HK", last_updated = "2020-12-31T00:00:00.000Z", new_deaths = 1, new_infections = 10, new_recovered = 4 },
                 new { country = "Hong Kong", country_code = "HK", last_updated = "2021-01-04T00:00:00.000Z", new_deaths = 0, new_infections = 2, new_recovered = -3 },
                 new { country = "Hong Kong", country_code = "HK", last_updated = "2024-12-30T00:00:00.000Z", new_deaths = 2, new_infections = 7, new_recovered = 1 },
+                new { country = "Hong Kong", country_code = "HK", last_updated = "2025-01-01T00:00:00.000Z", new_deaths = 0, new_infections = 1, new_recovered = 0 },
             });
             httpTest.RespondWithJson(new[]
             {
-                new { country_code = "HK", country = "Hong Kong", total_confirmed = 100, total_deaths = 10, total_recovered = 60, last_updated = "2020-12-31T00:00:00.000Z" },
-                new { country_code = "HK", country = "Hong Kong", total_confirmed = 102, total_deaths = 10, total_recovered = 57, last_updated = "2021-01-04T00:00:00.000Z" },
                 new { country_code = "HK", country = "Hong Kong", total_confirmed = 500, total_deaths = 20, total_recovered = 400, last_updated = "2024-12-30T00:00:00.000Z" },
+                new { country_code = "HK", country = "Hong Kong", total_confirmed = 102, total_deaths = 10, total_recovered = 57, last_updated = "2021-01-04T00:00:00.000Z" },
+                new { country_code = "HK", country = "Hong Kong", total_confirmed = 100, total_deaths = 10, total_recovered = 60, last_updated = "2020-12-31T00:00:00.000Z" },
             });
 
             typeof(FinalData).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
