@@ -18,11 +18,11 @@ namespace CovidDataSetDownloader
             return r;
         }
 
-        private static async Task<List<CriumResponse>> GetCrum()
+        private static async Task<List<CumulativeResponse>> GetCumulativeData()
         {
             var now = DateTime.Now;
             var client = new FlurlClient();
-            var r = await client.Request($"{apiBase}/v5/analytics/trend/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2, '0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<CriumResponse>>();
+            var r = await client.Request($"{apiBase}/v5/analytics/trend/country?countryCode=HK&startDate=2020-01-23&endDate={now.Year}-{now.Month.ToString().PadLeft(2, '0')}-{now.Day.ToString().PadLeft(2, '0')}").GetJsonAsync<List<CumulativeResponse>>();
             return r;
         }
 
@@ -37,7 +37,7 @@ namespace CovidDataSetDownloader
             return CultureInfo.InvariantCulture.Calendar.GetWeekOfYear(time, CalendarWeekRule.FirstFourDayWeek, DayOfWeek.Monday);
         }
 
-        private static FinalData GetFinal(DailyResponse res,CriumResponse cres)
+        private static FinalData GetFinal(DailyResponse res,CumulativeResponse cres)
         {
             return new FinalData()
             {
@@ -72,15 +72,15 @@ namespace CovidDataSetDownloader
             Console.WriteLine($"----Download data from coroatracker-- 2020-01-23 to {DateTime.Now}");
             Console.Title = $"Covid Downloader By Alex Sample( auto pre-process & feature engineering)";
             var result1 = await GetDailyData();
-            var result2 = await GetCrum();
+            var result2 = await GetCumulativeData();
             List<FinalData> finalDatas = new List<FinalData>();
 
             for (int i = 0; i < result1.Count; i++)
             {
                 var currentItem= result1[i];
-                var criumItem = result2.Find(c => c.last_updated.Date == currentItem.last_updated.Date);
-                if (criumItem == null) continue;
-                var finalItem = GetFinal(currentItem, criumItem);
+                var cumulativeItem = result2.Find(c => c.last_updated.Date == currentItem.last_updated.Date);
+                if (cumulativeItem == null) continue;
+                var finalItem = GetFinal(currentItem, cumulativeItem);
                 finalDatas.Add(finalItem);
             }
 

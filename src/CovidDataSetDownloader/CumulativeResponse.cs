@@ -2,7 +2,7 @@ using System;
 
 namespace CovidDataSetDownloader
 {
-    public class CriumResponse
+    public class CumulativeResponse
     {
         public string country_code { get; set; }
         public string country { get; set; }
