@@ -71,14 +71,14 @@ namespace CovidDataSetDownloader
         {
             Console.WriteLine($"----Download data from coroatracker-- 2020-01-23 to {DateTime.Now}");
             Console.Title = $"Covid Downloader By Alex Sample( auto pre-process & feature engineering)";
-            var result1 = await GetDailyData();
-            var result2 = await GetCumulativeData();
+            var dailyData = await GetDailyData();
+            var cumulativeData = await GetCumulativeData();
             List<FinalData> finalDatas = new List<FinalData>();
 
-            for (int i = 0; i < result1.Count; i++)
+            for (int i = 0; i < dailyData.Count; i++)
             {
-                var currentItem= result1[i];
-                var cumulativeItem = result2.Find(c => c.last_updated.Date == currentItem.last_updated.Date);
+                var currentItem= dailyData[i];
+                var cumulativeItem = cumulativeData.Find(c => c.last_updated.Date == currentItem.last_updated.Date);
                 if (cumulativeItem == null) continue;
                 var finalItem = GetFinal(currentItem, cumulativeItem);
                 finalDatas.Add(finalItem);
